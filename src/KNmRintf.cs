@@ -19,8 +19,8 @@ namespace KNmRintfBD
     public class KNmRintf : IKNmRintf, Midas.IAppServer, IDisposable
     {
         /// <summary>
-        /// Built by Set_Appserver and replaced by a new channel each time InicializaServer
-        /// reconnects.
+        /// Built by Set_Appserver and replaced by a new channel, the old one aborted, each time
+        /// InicializaServer reconnects.
         /// </summary>
         ServiceReference.IKNmRintfWCF com = null;
         /// <summary>
@@ -64,6 +64,8 @@ namespace KNmRintfBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            // The previous channel is aborted, so a reconnect does not leave it open.
+            if (com != null) ((IClientChannel)com).Abort();
             com = (new ServiceWrapper<ServiceReference.IKNmRintfWCF>(valueA, valueB)).Channel;
         }
 
@@ -95,12 +97,9 @@ namespace KNmRintfBD
             }
             catch (TimeoutException timeout)
             {
-                // Timeouts are retried like communication errors here, unlike in most of the read
-                // methods.
-                InicializaServer();
-                res = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res == null) res = System.DBNull.Value;
-                return res;
+                // Timeouts are not retried: the service may already have applied the delta. The
+                // caller gets the message asking the user to log in again.
+                throw new System.Runtime.InteropServices.COMException(timeout.GetType().FullName + Message);
             }
             catch (Exception ex)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using System.Threading;
@@ -80,6 +81,13 @@ namespace KNmRintfBD.Tests
             Assert.Equal(1, registros);
             Assert.Equal("", parametros);
             Assert.Equal("uno\ndos", Leer("Registros"));
+            // The service holds the update past the channel's timeout: it is reported, not sent again.
+            ((IClientChannel)typeof(KNmRintf).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server)).OperationTimeout = TimeSpan.FromSeconds(1);
+            int errores;
+            lock (typeof(AppServer.AppServer).GetField("proveedores", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+            {
+                Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => server.AS_ApplyUpdates("Registros", "tres", 0, out errores, ref owner)).Message);
+            }
         }
 
         [Fact]
