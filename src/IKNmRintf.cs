@@ -10,7 +10,7 @@ namespace KNmRintfBD
         /// <summary>
         /// Must be called before any other member, since it creates the channel they all use.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
         /// <summary>
         /// InicializaServer treats a return of 1 as a rejected login. Communication errors and
         /// timeouts return 0 with their text in p_txtError.

@@ -30,8 +30,8 @@ namespace KNmRintfBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_servicio;
         /// <summary>
         /// Appended after the exception type name when a communication failure or timeout is
         /// reported instead of retried.
@@ -49,7 +49,7 @@ namespace KNmRintfBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -60,13 +60,13 @@ namespace KNmRintfBD
         /// The values are stored before the channel is built, so a later reconnect uses the same
         /// endpoint.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = servidor;
+            g_servicio = servicio;
             // The previous channel is aborted, so a reconnect does not leave it open.
             if (com != null) ((IClientChannel)com).Abort();
-            com = (new ServiceWrapper<ServiceReference.IKNmRintfWCF>(valueA, valueB)).Channel;
+            com = (new ServiceWrapper<ServiceReference.IKNmRintfWCF>(servidor, servicio)).Channel;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
