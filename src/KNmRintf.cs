@@ -76,7 +76,7 @@ namespace KNmRintfBD
             {
                 // A null result is swapped for DBNull, so the COM caller receives a null variant
                 // rather than an empty one.
-                res = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (res == null) res = System.DBNull.Value;
                 return res;
             }
@@ -91,7 +91,7 @@ namespace KNmRintfBD
                 // handled by the sibling catch clauses, so a failed retry reaches the COM caller
                 // unwrapped.
                 InicializaServer();
-                res = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (res == null) res = System.DBNull.Value;
                 return res;
             }
@@ -134,10 +134,10 @@ namespace KNmRintfBD
             try
             {
 
-                _Retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
+                _Retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
                 // On success the caller's Params is always reset to "", and the array the service
                 // returns by ref is not passed back.
-                Params = (object)"";
+                Params = "";
                 return _Retorno;
             }
             catch (FaultException fex)
@@ -147,15 +147,15 @@ namespace KNmRintfBD
             catch (CommunicationException ex1)
             {
                 InicializaServer();
-                _Retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
-                Params = (object)"";
+                _Retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
+                Params = "";
                 return _Retorno;
             }
             catch (TimeoutException timeout)
             {
                 InicializaServer();
-                _Retorno = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
-                Params = (object)"";
+                _Retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref _Params, ref OwnerData);
+                Params = "";
                 return _Retorno;
             }
             catch (Exception ex)
@@ -492,8 +492,7 @@ namespace KNmRintfBD
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-                int Retorno = com.GenerarRMT(_pDataIN);
-                return Retorno;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (System.ServiceModel.FaultException exc)
             {
